@@ -11,7 +11,7 @@ namespace UnityEngine
     /// <summary>The host's side of the engine: the scene, the frames and the buttons.</summary>
     public static class Engine
     {
-        internal const BindingFlags Methods = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        internal const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         internal static readonly List<GameObject> scene = new List<GameObject>();
         internal static readonly HashSet<string> buttons = new HashSet<string>();
         static readonly List<(MonoBehaviour owner, IEnumerator routine, float at, int frame)> routines = new List<(MonoBehaviour, IEnumerator, float, int)>();
@@ -52,19 +52,15 @@ namespace UnityEngine
                 Call(behaviour, "Start");
             }
             foreach (var behaviour in Behaviours().Where(b => b.started && Runs(b))) Call(behaviour, "Update");
-            foreach (var r in routines.ToList())
+            foreach (var r in routines.ToList().Where(r => !r.owner.Alive || r.frame < frame && Due(r.at)))
             {
-                if (!r.owner.Alive) routines.Remove(r);
-                else if (r.frame < frame && Due(r.at))
-                {
-                    routines.Remove(r);
-                    Resume(r.owner, r.routine);
-                }
+                routines.Remove(r);
+                if (r.owner.Alive) Resume(r.owner, r.routine);
             }
             foreach (var i in invokes.ToList().Where(i => !i.owner.Alive || Due(i.at)))
             {
                 invokes.Remove(i);
-                if (i.owner.Alive) i.owner.GetType().GetMethod(i.method, Methods, System.Type.EmptyTypes).Invoke(i.owner, null);
+                if (i.owner.Alive) Call(i.owner, i.method);
             }
             foreach (var gone in scene.Where(g => g.destroyed).ToList())
             {
@@ -89,7 +85,7 @@ namespace UnityEngine
 
         static void Call(MonoBehaviour behaviour, string method)
         {
-            behaviour.GetType().GetMethod(method, Methods, System.Type.EmptyTypes)?.Invoke(behaviour, null);
+            behaviour.GetType().GetMethod(method, Members, System.Type.EmptyTypes)?.Invoke(behaviour, null);
         }
     }
 
@@ -119,7 +115,7 @@ namespace UnityEngine
             var copy = original.CopyUnder(null, copies);
             foreach (var behaviour in copies.Values.OfType<MonoBehaviour>())
                 for (var type = behaviour.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
-                    foreach (var field in type.GetFields(Engine.Methods | BindingFlags.DeclaredOnly))
+                    foreach (var field in type.GetFields(Engine.Members | BindingFlags.DeclaredOnly))
                         if (field.GetValue(behaviour) is object value && copies.TryGetValue(value, out var copied)) field.SetValue(behaviour, copied);
             copy.transform.position = position;
             copy.transform.rotation = rotation;
@@ -176,7 +172,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value)
         {
             foreach (var behaviour in components.OfType<MonoBehaviour>().ToList())
-                behaviour.GetType().GetMethod(methodName, Engine.Methods)?.Invoke(behaviour, new[] { value });
+                behaviour.GetType().GetMethod(methodName, Engine.Members)?.Invoke(behaviour, new[] { value });
         }
 
         internal void MarkDestroyed()
