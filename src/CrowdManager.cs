@@ -41,9 +41,9 @@ public class CrowdManager : MonoBehaviour
             spawnRange = new Vector2(0, 0);
         }
         else if (sfx.drums == 1 && sfx.bass == 1 && sfx.guitar == 1) {
-            // normal crowd
-            maxAudience = maxInAudience;
-            spawnRange = new Vector2(0, 0.2f);
+            // awful band: the smallest crowd, spawning slowest
+            maxAudience = Mathf.RoundToInt(maxInAudience * 0.02f);
+            spawnRange = new Vector2(3, 10f);
         }
         else if (sfx.drums == 3 && sfx.bass == 3 && sfx.guitar == 3) {
             if (mic.isSinging) {
@@ -79,14 +79,14 @@ public class CrowdManager : MonoBehaviour
 
 
         // The counter drops when removal is requested, while members stay children for a second as
-        // they fade out.
+        // they fade out; those already fading are not picked again.
         while(inAudience > maxAudience)
         {
             int removeAmt = inAudience - maxAudience;
             int count = 0;
             foreach (Transform child in transform)
             {
-                if(count < removeAmt)
+                if(count < removeAmt && !child.GetComponent<Member>().fadeOut)
                 {
                     child.GetComponent<Member>().RemoveThisPerson();
                     count++;

@@ -59,7 +59,8 @@ public class Instrument : MonoBehaviour
             if(mngr.currentlyCarrying == null)
             {
                 RemoveMusicianHere();
-                canPlaceHere = true;
+                // Within a second of placing nothing is removed, and the spot stays taken.
+                canPlaceHere = !someoneIsHere;
             }
             else
             {

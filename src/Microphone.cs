@@ -24,11 +24,11 @@ public class Microphone : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Recomputed every frame but read only on entry, so the prompt appears only if a musician
-        // was already placed when the player walked in.
+        // Recomputed every frame, so the prompt follows the band while the player stands here.
         canSing = (sfx.drums > 0 || sfx.bass > 0 || sfx.guitar > 0);
+        singUI.SetActive(inHitbox && canSing);
 
-        if (Input.GetButtonDown("Fire1") && inHitbox)
+        if (Input.GetButtonDown("Fire1") && inHitbox && canSing)
         {
             if (isSinging)
             {
@@ -51,10 +51,10 @@ public class Microphone : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.tag == "Player" && canSing)
+        if (other.tag == "Player")
         {
             inHitbox = true;
-            singUI.SetActive(true);
+            singUI.SetActive(canSing);
         }
     }
 

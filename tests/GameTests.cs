@@ -202,7 +202,7 @@ public class GameTests
 
     [Theory]
     [InlineData(0, 0, 0, false, 0, 0, 0)]
-    [InlineData(1, 1, 1, false, 100, 0, 0.2f)]
+    [InlineData(1, 1, 1, false, 2, 3, 10)]
     [InlineData(3, 3, 3, true, 100, 0, 0.2f)]
     [InlineData(3, 3, 3, false, 80, 0, 1)]
     [InlineData(3, 3, 2, false, 50, 0, 2)]
@@ -211,7 +211,8 @@ public class GameTests
     [InlineData(2, 0, 0, false, 100, 0, 0.2f)]
     public void CrowdSizeAndSpawnRangeFollowTheBandState(int drums, int bass, int guitar, bool singing, int size, float min, float max)
     {
-        Band(1, 1, 1);
+        scene.mic.isSinging = true;
+        Band(3, 3, 3);
         Engine.Run(15);
         scene.mic.isSinging = singing;
         Band(drums, bass, guitar);
