@@ -78,11 +78,9 @@ public class GameManager : MonoBehaviour
         // other names are left unchanged.
         Text txtName = playerUI.transform.GetChild(1).GetComponent<Text>();
 
-        Musician music = currentlyCarrying.GetComponent<Musician>();
+        Musician musician = currentlyCarrying.GetComponent<Musician>();
 
-        string stuff = music.firstName;
-
-        txtName.text = stuff;
+        txtName.text = musician.firstName;
 
         foreach(Transform child in playerUI.transform.GetChild(2))
         {
@@ -92,16 +90,16 @@ public class GameManager : MonoBehaviour
             switch (childObject.name)
             {
                 case "drums":
-                    slid.value = music.drums;
-                    childTxt.text = playStyle(music.drums);
+                    slid.value = musician.drums;
+                    childTxt.text = playStyle(musician.drums);
                     break;
                 case "bass":
-                    slid.value = music.bass;
-                    childTxt.text = playStyle(music.bass);
+                    slid.value = musician.bass;
+                    childTxt.text = playStyle(musician.bass);
                     break;
                 case "guitar":
-                    slid.value = music.guitar;
-                    childTxt.text = playStyle(music.guitar);
+                    slid.value = musician.guitar;
+                    childTxt.text = playStyle(musician.guitar);
                     break;
             }
         }
