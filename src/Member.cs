@@ -54,8 +54,7 @@ public class Member : MonoBehaviour
         dancingSpeed = rndDancingSpeed;
 
         // Gives 25 to 39, so the dance bob adds at most 1/25 to 1/39 to the height scale.
-        int rndDancingAmt = Random.Range(25, 40);
-        dancingAmt = rndDancingAmt;
+        dancingAmt = Random.Range(25, 40);
 
         startScale = person.transform.localScale;
         startPos = person.transform.localPosition;
